@@ -17,7 +17,7 @@ public partial class DownloadFile : System.Web.UI.Page
             FileStream fileStream;
             try
             {
-                string strPathToCheck = MapPath("~\\Files\\");
+                string strPathToCheck = MapPath("~/Files/");
                 strFilePath = strFilePath.Replace("..", "");
                 strFileName = strFileName.Replace("..", "");
                 string filePath = Path.Combine(strPathToCheck + strFilePath, strFileName);
@@ -25,6 +25,7 @@ public partial class DownloadFile : System.Web.UI.Page
                 {
                     return;
                 }
+                fileStream = new FileStream(filePath, FileMode.Open);
                 Response.ClearHeaders();
                 ContentDisposition contentDisposition = new ContentDisposition();
                 contentDisposition.DispositionType = DispositionTypeNames.Attachment;
@@ -33,7 +34,6 @@ public partial class DownloadFile : System.Web.UI.Page
                 Response.ClearContent();
                 Response.ContentEncoding = System.Text.Encoding.UTF8;
                 Response.ContentType = GetContentType(Path.GetExtension(filePath));
-                fileStream = new FileStream(filePath, FileMode.Open);
                 long FileSize;
                 FileSize = fileStream.Length;
                 byte[] byteBuffer = new byte[(int)FileSize];

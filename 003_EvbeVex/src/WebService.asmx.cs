@@ -42,7 +42,7 @@ namespace EvbeVex
         [WebMethod(Description="GetLocalFolders")]
         public ObservableCollection<SilverlightFolder> GetLocalFolders()
         {
-            string newFolderPath = Context.ApplicationInstance.Server.MapPath("~\\Files\\");
+            string newFolderPath = Context.ApplicationInstance.Server.MapPath("~/Files/");
 
             ObservableCollection<SilverlightFolder> silverlightFolders = new ObservableCollection<SilverlightFolder>();
 
@@ -64,8 +64,8 @@ namespace EvbeVex
         public ObservableCollection<SilverlightFile> GetLocalFiles(string FolderPath)
         {
             FolderPath = FolderPath.Replace("..", "");
-            string baseFolder = WithTrailingSeparator(Path.GetFullPath(Context.ApplicationInstance.Server.MapPath("~\\Files\\")));
-            FolderPath = Path.GetFullPath(Context.ApplicationInstance.Server.MapPath("~\\Files\\" + FolderPath));
+            string baseFolder = WithTrailingSeparator(Path.GetFullPath(Context.ApplicationInstance.Server.MapPath("~/Files/")));
+            FolderPath = Path.GetFullPath(Context.ApplicationInstance.Server.MapPath("~/Files/" + FolderPath));
             if (!WithTrailingSeparator(FolderPath).StartsWith(baseFolder, StringComparison.OrdinalIgnoreCase))
             {
                 throw new ArgumentException("The folder is not inside the Files folder.", "FolderPath");

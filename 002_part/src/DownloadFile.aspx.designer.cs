@@ -1,0 +1,4 @@
+public partial class DownloadFile
+{
+    protected global::System.Web.UI.WebControls.Label lblDisplayFilesError;
+}

@@ -1,0 +1,8 @@
+<%@ Page Language="C#" Inherits="DownloadFile" %>
+<html>
+<body>
+    <form runat="server">
+        <asp:Label ID="lblDisplayFilesError" runat="server" />
+    </form>
+</body>
+</html>
