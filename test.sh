@@ -6,13 +6,15 @@ dotnet build -nologo -v q || exit 1
 export PORT=${TEST_PORT:-8181}
 url=http://127.0.0.1:$PORT
 tmp=$(mktemp -d)
-mkdir -p Files/test-1 Files/test-2
+mkdir -p Files/test-1 Files/test-2/sub
 printf 'some text\n' > Files/test-2/a.txt
 head -c 300 /dev/urandom > Files/test-2/b.png
+chmod 444 Files/test-2/b.png; chattr +i Files/test-2/b.png 2>/dev/null
+printf 'nested\n' > 'Files/test-2/sub/x & y #1.txt'
 printf 'data' > Files/test-2/c.unknown
 ./start.sh > "$tmp/site.log" 2>&1 &
 site=$!
-trap 'kill $site; wait $site; rm -rf Files/test-1 Files/test-2 "$tmp"' EXIT
+trap 'kill $site; wait $site; chattr -i Files/test-2/b.png 2>/dev/null; rm -rf Files/test-1 Files/test-2 "$tmp"' EXIT
 for i in $(seq 60); do curl -sf -o /dev/null "$url/FileManager/Default.aspx" && break; sleep 1; done
 
 pass=0 fail=0
@@ -29,10 +31,12 @@ check "GetLocalFolders lists the folders in name order" grep -q 'test-1</FolderN
 check "GetLocalFiles lists the files in name order with their links" \
     grep -q "<FileName>a.txt</FileName><FilePath>$url/DownloadFile.aspx?FilePath=test-2&amp;FileName=a.txt</FilePath>.*<FileName>b.png</FileName>" \
     <<<"$(soap GetLocalFiles '<FolderPath>test-2</FolderPath>')"
+link=$(soap GetLocalFiles '<FolderPath>test-2/sub</FolderPath>' | grep -o '<FilePath>[^<]*' | sed 's/<FilePath>//; s/&amp;/\&/g')
+check "a nested folder's link downloads its file" cmp -s 'Files/test-2/sub/x & y #1.txt' <(curl -s "$link")
 check "GetLocalFiles of a missing folder is a SOAP fault" grep -q '<soap:Fault>' <<<"$(soap GetLocalFiles '<FolderPath>none</FolderPath>')"
 
 headers=$(curl -s -D - -o "$tmp/b.png" "$url/DownloadFile.aspx?FilePath=test-2&FileName=b.png")
-check "download gives the file's bytes" cmp -s Files/test-2/b.png "$tmp/b.png"
+check "download gives a read-only file's bytes" cmp -s Files/test-2/b.png "$tmp/b.png"
 check "download is an attachment of the extension's type" grep -qzi 'Content-Type: image/png.*content-disposition: attachment; filename=b.png' <<<"$headers"
 check "an unknown extension is application/octet-stream" grep -qi 'Content-Type: application/octet-stream' \
     <<<"$(curl -s -D - -o /dev/null "$url/DownloadFile.aspx?FilePath=test-2&FileName=c.unknown")"

@@ -25,7 +25,7 @@ public partial class DownloadFile : System.Web.UI.Page
                 {
                     return;
                 }
-                fileStream = new FileStream(filePath, FileMode.Open);
+                fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
                 Response.ClearHeaders();
                 ContentDisposition contentDisposition = new ContentDisposition();
                 contentDisposition.DispositionType = DispositionTypeNames.Attachment;

@@ -78,7 +78,7 @@ namespace EvbeVex
             {
                 silverlightFolders.Add(
                     new SilverlightFile { FileName = fileInfo.Name,
-                        FilePath = System.Web.HttpContext.Current.Request.Url.AbsoluteUri.Replace("WebService.asmx", "DownloadFile.aspx") + "?FilePath=" + (fileInfo.Directory.Name) + "&FileName=" + (fileInfo.Name) });
+                        FilePath = System.Web.HttpContext.Current.Request.Url.AbsoluteUri.Replace("WebService.asmx", "DownloadFile.aspx") + "?FilePath=" + HttpUtility.UrlEncode(WithTrailingSeparator(FolderPath).Substring(baseFolder.Length).TrimEnd(Path.DirectorySeparatorChar)) + "&FileName=" + HttpUtility.UrlEncode(fileInfo.Name) });
             }
 
             return silverlightFolders;
