@@ -42,11 +42,11 @@ namespace EvbeVex
         [WebMethod(Description="GetLocalFolders")]
         public ObservableCollection<SilverlightFolder> GetLocalFolders()
         {
-            string newFolderPath = Context.ApplicationInstance.Server.MapPath("~/Files/");
+            string filesFolderPath = Context.ApplicationInstance.Server.MapPath("~/Files/");
 
             ObservableCollection<SilverlightFolder> silverlightFolders = new ObservableCollection<SilverlightFolder>();
 
-            DirectoryInfo dirInfo = new DirectoryInfo(newFolderPath);
+            DirectoryInfo dirInfo = new DirectoryInfo(filesFolderPath);
 
             foreach (DirectoryInfo directoryInfo in dirInfo.EnumerateDirectories().OrderBy(x => x.Name))
             {
@@ -70,18 +70,18 @@ namespace EvbeVex
             {
                 throw new ArgumentException("The folder is not inside the Files folder.", "FolderPath");
             }
-            ObservableCollection<SilverlightFile> silverlightFolders = new ObservableCollection<SilverlightFile>();
+            ObservableCollection<SilverlightFile> silverlightFiles = new ObservableCollection<SilverlightFile>();
 
             DirectoryInfo dirInfo = new DirectoryInfo(FolderPath);
 
             foreach (FileInfo fileInfo in dirInfo.EnumerateFiles().OrderBy(x => x.Name))
             {
-                silverlightFolders.Add(
+                silverlightFiles.Add(
                     new SilverlightFile { FileName = fileInfo.Name,
                         FilePath = System.Web.HttpContext.Current.Request.Url.AbsoluteUri.Replace("WebService.asmx", "DownloadFile.aspx") + "?FilePath=" + HttpUtility.UrlEncode(WithTrailingSeparator(FolderPath).Substring(baseFolder.Length).TrimEnd(Path.DirectorySeparatorChar)) + "&FileName=" + HttpUtility.UrlEncode(fileInfo.Name) });
             }
 
-            return silverlightFolders;
+            return silverlightFiles;
         }
 
         private static string WithTrailingSeparator(string path)
