@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Builds the site, starts it with start.sh on a port of its own and checks its four jobs with curl.
+# Builds the site, starts it with start.sh on a port of its own and checks its pages and web service with curl.
 set -u
 cd "$(dirname "$0")"
 dotnet build -nologo -v q || exit 1
