@@ -73,12 +73,13 @@ namespace EvbeVex
             ObservableCollection<SilverlightFile> silverlightFiles = new ObservableCollection<SilverlightFile>();
 
             DirectoryInfo dirInfo = new DirectoryInfo(FolderPath);
+            string folderUnderFiles = HttpUtility.UrlEncode(WithTrailingSeparator(FolderPath).Substring(baseFolder.Length).TrimEnd(Path.DirectorySeparatorChar));
 
             foreach (FileInfo fileInfo in dirInfo.EnumerateFiles().OrderBy(x => x.Name))
             {
                 silverlightFiles.Add(
                     new SilverlightFile { FileName = fileInfo.Name,
-                        FilePath = System.Web.HttpContext.Current.Request.Url.AbsoluteUri.Replace("WebService.asmx", "DownloadFile.aspx") + "?FilePath=" + HttpUtility.UrlEncode(WithTrailingSeparator(FolderPath).Substring(baseFolder.Length).TrimEnd(Path.DirectorySeparatorChar)) + "&FileName=" + HttpUtility.UrlEncode(fileInfo.Name) });
+                        FilePath = System.Web.HttpContext.Current.Request.Url.AbsoluteUri.Replace("WebService.asmx", "DownloadFile.aspx") + "?FilePath=" + folderUnderFiles + "&FileName=" + HttpUtility.UrlEncode(fileInfo.Name) });
             }
 
             return silverlightFiles;
